@@ -81,17 +81,15 @@ internal static class KeyMergeMessagePatch {
         // Drop any stale line so a merge with no new detail shows none at all.
         PopupExtraLine.Lines.Remove(__instance.Pointer);
 
-        var evidence = keyTieEvidence;
-        var newKeys = newTiedKeys;
-        if (evidence == null || newKeys == null || __instance.messageText == null) return;
+        if (keyTieEvidence == null || newTiedKeys == null || __instance.messageText == null) return;
 
         try {
             string name;
-            try { name = evidence.GetNameForDataKey(0); }
-            catch { name = evidence.GetHashCode().ToString(); }
+            try { name = keyTieEvidence.GetNameForDataKey(0); }
+            catch { name = keyTieEvidence.GetHashCode().ToString(); }
 
             var current = new HashSet<string>();
-            for (int i = 0; i < newKeys.Count; i++) current.Add(newKeys[i].ToString());
+            for (int i = 0; i < newTiedKeys.Count; i++) current.Add(newTiedKeys[i].ToString());
 
             Known.TryGetValue(name, out var prev);
             // Overwritten with this firing's set, not merged, so a key dropped here counts as new
